@@ -1,0 +1,49 @@
+namespace Rise_of_the_Sava_Savanovic.Units
+{
+    class UnitFactory
+    {
+        public const float BatRoockieHealth = 1;
+        public const float BatRoockieCost = (float)15;
+        public const float BatRoockieStrength = 1;
+        public const float BatRoockieExperience = 1;
+
+        public const float VampiretRoockieHealth = 50;
+        public const float VampireRoockieCost = (float)35;
+        public const float VampireRoockieStrength = 20;
+        public const float VampireRoockieExperience = 1;
+
+        public const float MinionRoockieHealth = 1;
+        public const float MinionRoockieCost = (float)20;
+        public const float MinionRoockieStrength = 1;
+        public const float MinionRoockieExperience = 1;
+
+        public const float PesantRoockieHealth = 60;
+        public const float PesantRoockieCost = 0;
+        public const float PesantRoockieStrength = 18;
+        public const float PeasantRoockieExperience = 1;
+
+        /// <summary>
+        /// Stats scale linearly with level; e.g. a level-2 peasant has 120 health and 36 strength.
+        /// </summary>
+        public static Unit CreateUnit(UnitType type, int level)
+        {
+            switch (type)
+            {
+                case UnitType.Bat:
+                    return new Bat(BatRoockieHealth * level, BatRoockieCost * level, level, 1, BatRoockieStrength * level);
+                case UnitType.Minion:
+                    // Minion experience and strength are passed as level rather than from the
+                    // constants.
+                    return new Minion(MinionRoockieHealth * level, MinionRoockieCost * level, level, 1 * level, 1 * level);
+                case UnitType.Peasant:
+                    // Peasants cost nothing because they are enemies and are never bought.
+                    return new Peasant(PesantRoockieHealth * level, 0 * level, level, 1 * level, PesantRoockieStrength * level);
+                case UnitType.Vampire:
+                    return new Vampire(VampiretRoockieHealth * level, VampireRoockieCost * level, level, 1 * level, 20 * level);
+                default:
+                    // Returns null for an unknown type, and callers cast the result directly.
+                    return null;
+            }
+        }
+    }
+}
