@@ -47,7 +47,7 @@ namespace Rise_of_the_Sava_Savanovic
             building.recieveDamage(battle);
 
 
-            if (type == BattleType.Defend)
+            if (type == BattleType.MadPeasnts)
             {
                 // The "Defense strength" line shows summed vampire health plus building health,
                 // not defense strength.

@@ -483,7 +483,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
             {
                 // The alert and the message window are placed against a fixed width of 1280 rather
                 // than the viewport width, so they line up only on a 1280-wide screen.
-                spriteBatch.Draw(attackNotif, new Vector2(1280 - attackNotif.Width, 0));
+                spriteBatch.Draw(attackNotif, new Vector2(1280 - attackNotif.Width, 0), Color.White);
                 spriteBatch.DrawString(font, string.Format("{0}", peasntsTime), new Vector2(1230, 85), Color.White);
             }
 
