@@ -55,7 +55,6 @@ namespace Rise_of_the_Sava_Savanovic
             graphics = new GraphicsDeviceManager(this);
             Screen s = Screen.AllScreens.First(e => e.Primary);
             Window.IsBorderless = true;
-            Window.Position = new Point(s.Bounds.X, s.Bounds.Y);
             // The window is capped at 1280x720 and smaller on smaller primary screens.
             graphics.PreferredBackBufferWidth = Math.Min(s.Bounds.Width, 1280);
             graphics.PreferredBackBufferHeight = Math.Min(s.Bounds.Height, 720);
@@ -75,6 +74,9 @@ namespace Rise_of_the_Sava_Savanovic
         protected override void Initialize()
         {
             base.Initialize();
+            // DesktopGL makes the window anew in base.Initialize, so it is placed once it exists.
+            Screen s = Screen.AllScreens.First(e => e.Primary);
+            Window.Position = new Point(s.Bounds.X, s.Bounds.Y);
         }
 
         protected override void LoadContent()
@@ -246,7 +248,7 @@ namespace Rise_of_the_Sava_Savanovic
         protected override void Draw(GameTime gameTime)
         {
             GraphicsDevice.Clear(Color.CornflowerBlue);
-            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend, null, null, null, null, Camera.View);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, Camera.View);
 
             // One extra tile per axis covers the remainder when the world size is not a multiple
             // of the tile size.
