@@ -49,10 +49,8 @@ namespace Rise_of_the_Sava_Savanovic
 
             if (type == BattleType.MadPeasnts)
             {
-                // The "Defense strength" line shows summed vampire health plus building health,
-                // not defense strength.
                 HUD.messageText = $"Offense strength: {OffenseStrength}\n" +
-                                  $"Defense strength: {DefenseLife}\n\n" +
+                                  $"Defense strength: {DefenseStrength}\n\n" +
                                   $"Vampires lost: {vampCount} / {maxVamp}" +
                                   (building.IsDestroyed ? $"\n\nBuilding lost!" : "");
                 HUD.attackIncoming = false;
@@ -60,7 +58,7 @@ namespace Rise_of_the_Sava_Savanovic
             else
             {
                 HUD.messageText = $"Offense strength: {OffenseStrength}\n" +
-                                  $"Defense strength: {DefenseLife}\n\n" +
+                                  $"Defense strength: {DefenseStrength}\n\n" +
                                   $"Vampires killed: {vampCount} / {maxVamp}" +
                                   (building.IsDestroyed ? $"\n\nGrave captured!" : "");
                 

@@ -119,7 +119,7 @@ namespace Rise_of_the_Sava_Savanovic
             flipflop = !flipflop;
             if (flipflop)
             {
-                for (int j = 0; j < n; j++)
+                for (int j = 0; j <= n - tileN; j++)
                 {
                     // The bottom 7 rows are never chosen as a top-left corner.
                     for (int i = 0; i < m-7; i++)
@@ -140,7 +140,7 @@ namespace Rise_of_the_Sava_Savanovic
             {
                 for (int i = 0; i < m - 7; i++)
                 {
-                    for (int j = 0; j < n; j++)
+                    for (int j = 0; j <= n - tileN; j++)
                     {
                         bool freePlace = true;
                         for (int k = 0; k < tileN; k++)
