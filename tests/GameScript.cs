@@ -24,12 +24,16 @@ namespace Rise_of_the_Sava_Savanovic.Tests
         int wait = Frames, tries;
         Exception failure;
         Color[] frame;
+        // Every game stays reachable: one finalized without Dispose crashes the process, and one
+        // disposed leaves OpenAL unusable for the next.
+        static readonly List<Game1> games = new List<Game1>();
 
         public GameScript() : this(Start()) { }
 
         GameScript(Game1 game) : base(game)
         {
             G = game;
+            games.Add(game);
             DrawOrder = int.MaxValue;
             game.Components.Add(this);
         }
