@@ -13,7 +13,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
 {
     /// <summary>
     /// Runs a Game1 as Program does and takes one scripted step per Update, waiting a few frames
-    /// frames after each; xdotool drives the pointer and keys on the Xvfb display. Each Draw keeps the
+    /// after each; xdotool drives the pointer and keys on the Xvfb display. Each Draw keeps the
     /// frame the player sees.
     /// </summary>
     public class GameScript : DrawableGameComponent

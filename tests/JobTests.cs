@@ -23,7 +23,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
             {
                 var grid = console.ToString().Split('\n').Select(l => l.TrimEnd()).ToList();
                 Assert.Equal("- M M M - G G - - - - - - - - -", grid[1]);
-                Assert.Equal(24, grid.Count(l => l.StartsWith("- ") || l.StartsWith("G ")));
+                Assert.Equal(24, grid.Count(l => l.Split(' ').Length == 16));
                 Assert.Equal(BuildingType.MasterGrave, s.MasterGrave.type);
                 Assert.Single(s.MasterGrave.Vampires);
                 Assert.Same(s.MasterGrave, s.Player.buildingList[0]);
