@@ -57,7 +57,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
 
         public GameScript Do(Action step) => Until(() => { step(); return true; });
 
-        /// <summary>Repeats every frame until done holds; fails after 400 frames.</summary>
+        /// <summary>Repeats every Update until done holds; fails after 400 tries.</summary>
         public GameScript Until(Func<bool> done)
         {
             steps.Enqueue(done);

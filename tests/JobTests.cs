@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Rise_of_the_Sava_Savanovic.Components;
+using Rise_of_the_Sava_Savanovic.Units;
 using Xunit;
 
 namespace Rise_of_the_Sava_Savanovic.Tests
@@ -12,6 +13,9 @@ namespace Rise_of_the_Sava_Savanovic.Tests
     public class JobTests
     {
         static readonly Color MasterGraveColor = new Color(0x78, 0x78, 0x78);
+
+        /// <summary>A level-1 unit as the game makes it.</summary>
+        static T Unit<T>(UnitType type) where T : Unit => (T)UnitFactory.CreateUnit(type, 1);
 
         [Fact]
         public void StartLoadsTheMapWithTheMasterGraveAsFirstBuilding()
@@ -123,9 +127,9 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                     Assert.InRange(s.Player.totalGold, 34, 35);
                     s.Player.totalGold = 1000;
                     while (s.MasterGrave.Vampires.Count < 5)
-                        s.MasterGrave.Vampires.Add(new Vampire(50, 35, 1, 1, 20));
+                        s.MasterGrave.Vampires.Add(Unit<Vampire>(UnitType.Vampire));
                     while (s.MasterGrave.Minions.Count < 3)
-                        s.MasterGrave.Minions.Add(new Minion(1, 20, 1, 1, 1));
+                        s.MasterGrave.Minions.Add(Unit<Minion>(UnitType.Minion));
                 })
                 .Click(822, 690).Click(855, 690)
                 .Do(() => Assert.Equal((5, 3), (s.MasterGrave.Vampires.Count, s.MasterGrave.Minions.Count)))
@@ -188,7 +192,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                 {
                     Assert.False(HUD.BatsHunting);
                     for (int i = 0; i < 20; i++)
-                        s.Player.addBat(new Bat(1, 15, 1, 1, 1), s.MasterGrave);
+                        s.Player.addBat(Unit<Bat>(UnitType.Bat), s.MasterGrave);
                 })
                 .Click(1150, 680)
                 .Do(() =>
@@ -228,8 +232,8 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                     grave = (Grave)s.G.map.buildings[1, 5];
                     grave.Vampires.Clear();
                     // Three vampires strike for 24 at least, past the grave's 20 health.
-                    s.MasterGrave.Vampires.Add(new Vampire(50, 35, 1, 1, 20));
-                    s.MasterGrave.Vampires.Add(new Vampire(50, 35, 1, 1, 20));
+                    s.MasterGrave.Vampires.Add(Unit<Vampire>(UnitType.Vampire));
+                    s.MasterGrave.Vampires.Add(Unit<Vampire>(UnitType.Vampire));
                     gold = s.Player.totalGold;
                 })
                 .Click(590, 75).Click(659, 660)
@@ -288,14 +292,14 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                 var p = s.Player;
                 var m = s.MasterGrave;
                 var church = s.G.map.addBuildingToTheMap(0, 7, BuildingType.Church, 100, 0, 1);
-                church.Minions.Add(new Minion(1, 20, 1, 1, 1));
+                church.Minions.Add(Unit<Minion>(UnitType.Minion));
                 var chapel = (Chapel)s.G.map.addBuildingToTheMap(0, 10, BuildingType.Chapel, 100, 0, 1);
                 // A vampire a second.
                 chapel.VampireProduction = 60;
                 p.addBuilding(church);
                 p.addBuilding(chapel);
-                m.Minions.Add(new Minion(1, 20, 1, 1, 1));
-                m.Minions.Add(new Minion(1, 20, 1, 1, 1));
+                m.Minions.Add(Unit<Minion>(UnitType.Minion));
+                m.Minions.Add(Unit<Minion>(UnitType.Minion));
                 (m.Health, church.Health, p.totalBlood, p.totalGold) = (50, 99.9f, 100, 0);
                 s.Tick(1000);
                 // 20 + 7 for a vampire + 4 for each of 3 minions; gold 15 + 2 * 3 and 20 + 3.
@@ -304,7 +308,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                 Assert.Equal(2, m.Vampires.Count);
                 Assert.Equal((50 + 1 / 3f, 100f), (m.Health, church.Health));
                 while (m.Vampires.Count < m.maxVampires)
-                    m.Vampires.Add(new Vampire(50, 35, 1, 1, 20));
+                    m.Vampires.Add(Unit<Vampire>(UnitType.Vampire));
                 s.Tick(1000);
                 Assert.Equal(m.maxVampires, m.Vampires.Count);
             }).Run();
