@@ -35,6 +35,8 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                 Assert.Equal(100, s.Player.totalBlood);
                 // The frame shows the master grave where it stands, over the background.
                 Assert.Equal(MasterGraveColor, s.Pixel(240, 90));
+                // The blood value, drawn at x = 140, has room before the bats icon.
+                Assert.Equal(200, Enumerable.Range(0, 1280).First(x => s.Pixel(x, 20) == new Color(0x3c, 0x46, 0xe1)));
                 var screen = Screen.AllScreens.First(e => e.Primary).Bounds;
                 Assert.Equal(new Point(screen.X, screen.Y), s.G.Window.ClientBounds.Location);
             }).Run();
