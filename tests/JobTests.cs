@@ -47,6 +47,13 @@ namespace Rise_of_the_Sava_Savanovic.Tests
         {
             var s = new GameScript();
             s.Do(() => GameScript.Xdo("keydown Down"))
+                .Do(() =>
+                {
+                    // One frame of a 60 Hz game moves the view 0.4 px a millisecond.
+                    var y = s.G.Camera.Position.Y;
+                    s.G.Camera.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromTicks(166667)));
+                    Assert.InRange(s.G.Camera.Position.Y - y, 6.66f, 6.67f);
+                })
                 .Until(() => s.G.Camera.Position.Y >= 380)
                 .Do(() => GameScript.Xdo("keyup Down mousemove 1275 360"))
                 .Until(() => s.G.Camera.Position.X >= 520)

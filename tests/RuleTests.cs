@@ -86,6 +86,13 @@ namespace Rise_of_the_Sava_Savanovic.Tests
             timer.Paused = true;
             timer.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(500)));
             Assert.Equal((5, 2500d), (every, timer.Elapsed));
+
+            // Sixty frames of a 60 Hz game make a second, fractions of a millisecond included.
+            timer.Paused = false;
+            for (int i = 0; i < 60; i++)
+                timer.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromTicks(166667)));
+            Assert.Equal(7, every);
+            Assert.Equal(3500, timer.Elapsed, 1);
         }
 
         [Fact]

@@ -151,7 +151,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
             var keyState = Keyboard.GetState();
             var kp = false;
             // Speed is in pixels per millisecond; 16 ms gives 6.4 pixels.
-            var v = Speed * gameTime.ElapsedGameTime.Milliseconds;
+            var v = Speed * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             // Only one key direction applies per frame, so diagonal moves need the mouse.
             if (keyState.IsKeyDown(Keys.Up) || keyState.IsKeyDown(Keys.W))
             {

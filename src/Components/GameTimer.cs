@@ -68,7 +68,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
         {
             if (!Paused)
             {
-                var elapsedms = gameTime.ElapsedGameTime.Milliseconds;
+                var elapsedms = gameTime.ElapsedGameTime.TotalMilliseconds;
                 Elapsed += elapsedms;
                 // Iterating backwards lets RemoveAt run inside the loop.
                 for (var i = _subscriptions.Count - 1; i >= 0; i--)
