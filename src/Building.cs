@@ -95,7 +95,7 @@ namespace Rise_of_the_Sava_Savanovic
             {
                 this.Health *= 1.2f;
                 this.maxHealth *= 1.2f;
-                this.GoldProduction *= 1.2f;
+                this._goldProduction *= 1.2f;
                 if (this.type == BuildingType.MasterGrave)
                 {
                     this.maxMinions = (int)(this.maxMinions * 1.2f + 1);

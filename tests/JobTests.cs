@@ -174,11 +174,13 @@ namespace Rise_of_the_Sava_Savanovic.Tests
         public void UpgradeRaisesTheSelectedBuildingFor250Gold()
         {
             var s = new GameScript();
-            s.Click(240, 90).Click(600, 705)
+            // A minion's 3 gold is added to the upgraded production, not raised with it.
+            s.Do(() => s.MasterGrave.Minions.Add(Unit<Minion>(UnitType.Minion)))
+                .Click(240, 90).Click(600, 705)
                 .Do(() =>
                 {
                     var m = s.MasterGrave;
-                    Assert.Equal((120f, 120f, 18f, 1, 7, 4), (MathF.Round(m.Health), MathF.Round(m.maxHealth), m.GoldProduction, m.UpgradeCost, m.maxVampires, m.maxMinions));
+                    Assert.Equal((120f, 120f, 21f, 1, 7, 4), (MathF.Round(m.Health), MathF.Round(m.maxHealth), m.GoldProduction, m.UpgradeCost, m.maxVampires, m.maxMinions));
                     Assert.InRange(s.Player.totalGold, 250, 251);
                     s.Player.totalGold = 249;
                 })
