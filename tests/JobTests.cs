@@ -122,7 +122,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
         public void BuyStripBuysUnitsForGoldUpToTheMasterGravesRoom()
         {
             var s = new GameScript();
-            s.Click(790, 690).Click(822, 690).Click(855, 690)
+            s.Click(240, 90).Click(790, 690).Click(822, 690).Click(855, 690)
                 .Do(() =>
                 {
                     Assert.Equal((1, 2, 1), (s.MasterGrave.Bats.Count, s.MasterGrave.Vampires.Count, s.MasterGrave.Minions.Count));
@@ -149,7 +149,7 @@ namespace Rise_of_the_Sava_Savanovic.Tests
         public void ChurchAndChapelAreBuiltWithAMinionFromTheMasterGrave()
         {
             var s = new GameScript();
-            s.Click(886, 689)
+            s.Click(240, 90).Click(886, 689)
                 .Do(() =>
                 {
                     Assert.Single(s.Player.buildingList);

@@ -245,7 +245,10 @@ namespace Rise_of_the_Sava_Savanovic.Components
             else if (mainBarClickArea.HitTest(mouseState.Position))
             {
                 ((Game1)Game).HUDClicked = true;
-                if (buyClickArea.HitTest(mouseState.Position))
+                // The buy strip, like the upgrade and attack buttons below, acts only while it is
+                // drawn: for a selected master grave that stands.
+                if (isBuildingSelected && currentBuilding != null && !currentBuilding.IsDestroyed &&
+                    currentBuilding.type == BuildingType.MasterGrave && buyClickArea.HitTest(mouseState.Position))
                 {
                     // The buy rectangles hold offsets inside the buy strip; adding the strip's
                     // origin turns them into screen space for the hit test, while the unshifted
@@ -391,7 +394,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
                         // Upgrading needs a selected building that allows it and costs a flat 250
                         // gold, the same figure that decides whether the upgrade button is drawn
                         // bright or dimmed.
-                        if (currentBuilding != null && currentBuilding.IsUpgradable)
+                        if (isBuildingSelected && currentBuilding != null && !currentBuilding.IsDestroyed && currentBuilding.IsUpgradable)
                         {
                             if (Player.totalGold >= 250)
                             {
@@ -414,7 +417,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
                         // Attacks may only target a plain grave; all vampires in the first
                         // building are gathered into a new list and sent together, so with no
                         // vampires an empty list is passed.
-                        if (currentBuilding != null && currentBuilding.type == BuildingType.Grave)
+                        if (isBuildingSelected && currentBuilding != null && !currentBuilding.IsDestroyed && currentBuilding.type == BuildingType.Grave)
                         {
                             List<Unit> unisniALIdemaLjudi = new List<Unit>();
                             foreach (Vampire vampire in Player.buildingList[0].Vampires)
@@ -599,7 +602,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
 
         /// <summary>
         /// Selecting stores the building and shows the panel; deselecting only hides it and keeps
-        /// the reference, which the upgrade and attack buttons still use.
+        /// the reference, which the hidden buttons do not use.
         /// </summary>
         public void onSelectBuilding(Building B)
         {
