@@ -199,8 +199,9 @@ namespace Rise_of_the_Sava_Savanovic.Components
             base.Update(gameTime);
             MouseState mouseState = Mouse.GetState();
             // A click counts on release, when the button was pressed last frame and is up now, so
-            // one press fires once however many frames it is held.
-            bool mouseClicked = mouseState.LeftButton == ButtonState.Released && oldMouseState.LeftButton == ButtonState.Pressed;
+            // one press fires once however many frames it is held; none counts under the game-over
+            // screen, which hides every button.
+            bool mouseClicked = mouseState.LeftButton == ButtonState.Released && oldMouseState.LeftButton == ButtonState.Pressed && !((Game1)Game).GameOver;
 
             sendBatsHovered = false;
             attackBtnHovered = false;
