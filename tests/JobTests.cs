@@ -141,7 +141,12 @@ namespace Rise_of_the_Sava_Savanovic.Tests
                         s.MasterGrave.Minions.Add(Unit<Minion>(UnitType.Minion));
                 })
                 .Click(822, 690).Click(855, 690)
-                .Do(() => Assert.Equal((5, 3), (s.MasterGrave.Vampires.Count, s.MasterGrave.Minions.Count)))
+                .Do(() =>
+                {
+                    // A full master grave takes no unit and no gold.
+                    Assert.Equal((5, 3), (s.MasterGrave.Vampires.Count, s.MasterGrave.Minions.Count));
+                    Assert.InRange(s.Player.totalGold, 1000, 1001);
+                })
                 .Run();
         }
 

@@ -311,7 +311,8 @@ namespace Rise_of_the_Sava_Savanovic.Components
                         {
                             Vampire newVampire = (Vampire)UnitFactory.CreateUnit(UnitType.Vampire, 1);
 
-                            if (Player.totalGold >= newVampire.Cost)
+                            // A full master grave takes no vampire, so none is paid for; minions alike.
+                            if (Player.totalGold >= newVampire.Cost && Player.buildingList[0].maxVampires > Player.buildingList[0].Vampires.Count)
                             {
                                 Player.addVampire(newVampire, Player.buildingList[0]);
                                 Player.totalGold -= newVampire.Cost;
@@ -321,7 +322,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
                         {
                             Minion newMinion = (Minion)UnitFactory.CreateUnit(UnitType.Minion, 1);
 
-                            if (Player.totalGold >= newMinion.Cost)
+                            if (Player.totalGold >= newMinion.Cost && Player.buildingList[0].maxMinions > Player.buildingList[0].Minions.Count)
                             {
                                 Player.addMinion(newMinion, Player.buildingList[0]);
                                 Player.totalGold -= newMinion.Cost;
