@@ -90,7 +90,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
         ClickArea buyClickArea;
         Texture2D buy, buy_hover;
 
-        Texture2D attackBUtton;
+        Texture2D attackButton;
         ClickArea attackButtonClickArea;
 
         Texture2D upgrade;
@@ -178,9 +178,9 @@ namespace Rise_of_the_Sava_Savanovic.Components
             tooltipBat = Game.Content.Load<Texture2D>("Textures/tooltip_bat");
 
 
-            attackBUtton = Game.Content.Load<Texture2D>("Textures/attack");
+            attackButton = Game.Content.Load<Texture2D>("Textures/attack");
             attackButtonClickArea = new ClickArea(new Vector2(vampiresLabelClickArea.Bounds.X + vampiresLabelClickArea.Bounds.Width + 50,
-                vampiresLabelClickArea.Bounds.Y - 20), attackBUtton);
+                vampiresLabelClickArea.Bounds.Y - 20), attackButton);
 
             buy = Game.Content.Load<Texture2D>("Textures/buy");
             buy_hover = Game.Content.Load<Texture2D>("Textures/buy_hover");
@@ -421,13 +421,13 @@ namespace Rise_of_the_Sava_Savanovic.Components
                         // vampires an empty list is passed.
                         if (isBuildingSelected && currentBuilding != null && !currentBuilding.IsDestroyed && currentBuilding.type == BuildingType.Grave)
                         {
-                            List<Unit> unisniALIdemaLjudi = new List<Unit>();
+                            List<Unit> attackers = new List<Unit>();
                             foreach (Vampire vampire in Player.buildingList[0].Vampires)
                             {
-                                unisniALIdemaLjudi.Add(vampire);
+                                attackers.Add(vampire);
                             }
 
-                            Player.attackGrave(unisniALIdemaLjudi, currentBuilding);
+                            Player.attackGrave(attackers, currentBuilding);
                         }
                     }
                     else
@@ -532,7 +532,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
                     spriteBatch.DrawString(font, string.Format("{0}", ((Grave)currentBuilding).GoldInside),
                         new Vector2(goldLabelClickArea.Bounds.X + 45, goldLabelClickArea.Bounds.Y + 1), GoldColor);
 
-                    spriteBatch.Draw(attackBUtton, new Vector2(attackButtonClickArea.Bounds.X, attackButtonClickArea.Bounds.Y),
+                    spriteBatch.Draw(attackButton, new Vector2(attackButtonClickArea.Bounds.X, attackButtonClickArea.Bounds.Y),
                         attackBtnHovered ? Color.PaleVioletRed : Color.White);
                 }
                 else
