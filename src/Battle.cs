@@ -12,7 +12,7 @@ namespace Rise_of_the_Sava_Savanovic
         /// </summary>
         public static void Duel(ref Building building, ref List<Unit> units, BattleType type)
         {
-            float OffenseStrength = 0f, OffenseLife = 0f, DefenseLife = 0f, DefenseStrength = 0; ;
+            float OffenseStrength = 0f, OffenseLife = 0f, DefenseLife = 0f, DefenseStrength = 0;
             foreach (var unit in units)
             {
                 OffenseStrength += unit.Strength;

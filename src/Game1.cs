@@ -252,9 +252,9 @@ namespace Rise_of_the_Sava_Savanovic
 
             // One extra tile per axis covers the remainder when the world size is not a multiple
             // of the tile size.
-            var width = (int)(Camera.Bounds.Width / backgroundTile.Width + 1);
+            var width = Camera.Bounds.Width / backgroundTile.Width + 1;
             
-            var height = (int)(Camera.Bounds.Height / backgroundTile.Height + 1);
+            var height = Camera.Bounds.Height / backgroundTile.Height + 1;
             for (var i = 0; i < width; i++)
             {
                 for (var j = 0; j < height; j++)

@@ -143,7 +143,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
 
         public Vector2 ScreenToWorld(Vector2 point)
         {
-            return Vector2.Transform(new Vector2(point.X, point.Y), _invertedViewMatrix);
+            return Vector2.Transform(point, _invertedViewMatrix);
         }
 
         public override void Update(GameTime gameTime)

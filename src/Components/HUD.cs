@@ -523,7 +523,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
                 if (currentBuilding.type == BuildingType.Grave)
                 {
                     spriteBatch.Draw(vampiresLabel, new Vector2(vampiresLabelClickArea.Bounds.X, vampiresLabelClickArea.Bounds.Y), Color.White);
-                    spriteBatch.DrawString(font, string.Format("{0}", (currentBuilding).Vampires.Count),
+                    spriteBatch.DrawString(font, string.Format("{0}", currentBuilding.Vampires.Count),
                         new Vector2(vampiresLabelClickArea.Bounds.X + 45, vampiresLabelClickArea.Bounds.Y + 1), VampireColor);
 
                     spriteBatch.Draw(goldLabel, new Vector2(goldLabelClickArea.Bounds.X, goldLabelClickArea.Bounds.Y), Color.White);
@@ -552,7 +552,7 @@ namespace Rise_of_the_Sava_Savanovic.Components
                 if (currentBuilding.type == BuildingType.MasterGrave)
                 {
                     spriteBatch.Draw(vampiresLabel, new Vector2(vampiresLabelClickArea.Bounds.X, vampiresLabelClickArea.Bounds.Y), Color.White);
-                    spriteBatch.DrawString(font, string.Format("{0} / {1}", (currentBuilding).Vampires.Count, (currentBuilding).maxVampires),
+                    spriteBatch.DrawString(font, string.Format("{0} / {1}", currentBuilding.Vampires.Count, currentBuilding.maxVampires),
                         new Vector2(vampiresLabelClickArea.Bounds.X + 45, vampiresLabelClickArea.Bounds.Y + 1), VampireColor);
 
                     spriteBatch.Draw(batsLabel, new Vector2(batsLabelClickArea.Bounds.X, batsLabelClickArea.Bounds.Y), Color.White);

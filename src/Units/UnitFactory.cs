@@ -3,17 +3,17 @@ namespace Rise_of_the_Sava_Savanovic.Units
     class UnitFactory
     {
         public const float BatRoockieHealth = 1;
-        public const float BatRoockieCost = (float)15;
+        public const float BatRoockieCost = 15;
         public const float BatRoockieStrength = 1;
         public const float BatRoockieExperience = 1;
 
         public const float VampiretRoockieHealth = 50;
-        public const float VampireRoockieCost = (float)35;
+        public const float VampireRoockieCost = 35;
         public const float VampireRoockieStrength = 20;
         public const float VampireRoockieExperience = 1;
 
         public const float MinionRoockieHealth = 1;
-        public const float MinionRoockieCost = (float)20;
+        public const float MinionRoockieCost = 20;
         public const float MinionRoockieStrength = 1;
         public const float MinionRoockieExperience = 1;
 
