@@ -39,11 +39,11 @@ namespace Rise_of_the_Sava_Savanovic
                 {
                     // Runs once per second with per-minute rates divided by 60; e.g. 2 vampires
                     // and 1 minion use (20+14+4)/60 ≈ 0.63 blood per tick.
-                    totalBlood -= (20 + TotalVampires*7 + TotalMinions*4)* (1.0f/60);
-                    totalGold += TotalGoldProduction() * (1.0f / 60);
+                    totalBlood -= (20 + TotalVampires*7 + TotalMinions*4)* Constants.minutesInSecond;
+                    totalGold += TotalGoldProduction() * Constants.minutesInSecond;
                     // Fractional progress accumulates so slow chapels still yield whole vampires
                     // over time.
-                    vampireInProgress += TotalVampireProduction() * (1.0f / 60);
+                    vampireInProgress += TotalVampireProduction() * Constants.minutesInSecond;
                     while (vampireInProgress >= 1)
                     {
                         vampireInProgress--;

@@ -36,7 +36,7 @@ namespace Rise_of_the_Sava_Savanovic
             game.alertSoundInstance1.Volume = 0.75f;
             game.alertSoundInstance1.Play();
             // The fight resolves 10 seconds after the alert, giving the player warning time.
-            game.Timer.After(10000, (double elapsedMilliseconds, ref bool unsubscribe) =>
+            game.Timer.After(Constants.peasntsTravelTime, (double elapsedMilliseconds, ref bool unsubscribe) =>
             {
                 HUD.messageStart = true;
                 HUD.messageText += "Vilagers are attacking your master grave!";

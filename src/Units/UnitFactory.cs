@@ -30,16 +30,14 @@ namespace Rise_of_the_Sava_Savanovic.Units
             switch (type)
             {
                 case UnitType.Bat:
-                    return new Bat(BatRoockieHealth * level, BatRoockieCost * level, level, 1, BatRoockieStrength * level);
+                    return new Bat(BatRoockieHealth * level, BatRoockieCost * level, level, BatRoockieExperience, BatRoockieStrength * level);
                 case UnitType.Minion:
-                    // Minion experience and strength are passed as level rather than from the
-                    // constants.
-                    return new Minion(MinionRoockieHealth * level, MinionRoockieCost * level, level, 1 * level, 1 * level);
+                    return new Minion(MinionRoockieHealth * level, MinionRoockieCost * level, level, MinionRoockieExperience * level, MinionRoockieStrength * level);
                 case UnitType.Peasant:
                     // Peasants cost nothing because they are enemies and are never bought.
-                    return new Peasant(PesantRoockieHealth * level, 0 * level, level, 1 * level, PesantRoockieStrength * level);
+                    return new Peasant(PesantRoockieHealth * level, PesantRoockieCost * level, level, PeasantRoockieExperience * level, PesantRoockieStrength * level);
                 case UnitType.Vampire:
-                    return new Vampire(VampiretRoockieHealth * level, VampireRoockieCost * level, level, 1 * level, 20 * level);
+                    return new Vampire(VampiretRoockieHealth * level, VampireRoockieCost * level, level, VampireRoockieExperience * level, VampireRoockieStrength * level);
                 default:
                     // Returns null for an unknown type, and callers cast the result directly.
                     return null;
